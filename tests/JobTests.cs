@@ -101,10 +101,10 @@ public class JobTests {
 
 	[Fact]
 	public void WalkingPlaysAStepEachStepDistanceNeverTheSameClipTwice() {
-		Frames(40, KeyCode.W);
+		Frames(80, KeyCode.W);
 		float walked = Scene.player.transform.position.z;
 		var steps = Played("step").Select(l => l.Split(' ')[1]).ToArray();
-		Assert.Equal(7f, walked, 0.01f);
+		Assert.Equal(13f, walked, 0.01f);
 		Assert.InRange(steps.Length, (int)(walked / 0.8f), (int)(walked / 0.6f));
 		Assert.All(steps.Zip(steps.Skip(1)), pair => Assert.NotEqual(pair.First, pair.Second));
 		Assert.All(Played("step"), l => Assert.Equal(0.5f, Volume(l)));
@@ -132,27 +132,28 @@ public class JobTests {
 		Tire(1.9f);
 		Assert.Equal(4f, Tap());
 		Tire(2.1f);
-		Engine.Frame();
-		Tire(1.5f);
+		Frames(300);
 		Assert.Equal(3f, Tap());
-		Tire(0.9f);
-		Assert.Equal(6f, Tap());
+		Frames(120);
+		Assert.Equal(4f, Tap());
 	}
 
 	[Fact]
-	public void CrouchedStepsAreHalfAsLoud() {
+	public void CrouchingEasesTheCameraDownAndHalvesTheSteps() {
 		Frames(20, KeyCode.W, KeyCode.Space);
+		Assert.InRange(Scene.cam.transform.localPosition.y, -0.2f, -0.1f);
 		Assert.NotEmpty(Played("step"));
 		Assert.All(Played("step"), l => Assert.Equal(0.25f, Volume(l)));
+		Frames(40);
+		Assert.InRange(Scene.cam.transform.localPosition.y, 0.25f, 0.3f);
 	}
 
 	[Fact]
-	public void PantingGrowsLouderWithTiredness() {
-		Tire(2f);
-		Frames(45);
+	public void WalkingTiresThePlayerAndPantingGrowsLouder() {
+		Frames(45, KeyCode.W);
 		var pants = Played("pant");
 		Assert.Equal(0.1f, Volume(pants[0]));
-		Assert.InRange(Volume(pants[1]), 0.45f, 0.5f);
+		Assert.InRange(Volume(pants[1]), 0.15f, 0.3f);
 	}
 
 	[Fact]
@@ -213,8 +214,8 @@ public class JobTests {
 		Read(0);
 		Read(0);
 		Read(0);
-		Assert.False(animation.isPlaying);
 		Read(1);
+		Assert.False(animation.isPlaying);
 		Read(2);
 		Assert.True(animation.isPlaying);
 	}
@@ -228,8 +229,9 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void TheMonsterSeeingThePlayerWithinTwoUnitsEndsTheGame() {
-		Assert.True(MonsterSees(new Vector3(0, 0, 1.5f), s_back));
+	public void TheMonsterChasesThePlayerItSeesAndEndsTheGameWithinTwoUnits() {
+		Assert.True(MonsterSees(new Vector3(0, 0, 4), s_back));
+		Frames(12);
 		Assert.Equal("END", Application.loadedLevelName);
 	}
 
