@@ -9,12 +9,11 @@ namespace UnityEngine {
 	public enum FilterMode { Point, Bilinear }
 
 	public class RenderTexture : Texture {
-		public int width, height, depth;
+		public int width, height;
 		public FilterMode filterMode = FilterMode.Bilinear;
 		public RenderTexture(int width, int height, int depth) {
 			this.width = width;
 			this.height = height;
-			this.depth = depth;
 		}
 	}
 
@@ -45,7 +44,7 @@ namespace UnityEngine {
 		public float volume = 1;
 		public bool mute;
 		public void Play() => Console.WriteLine($"Play {clip.name} {volume:F2}");
-		public void Stop() => Console.WriteLine("Stop " + clip.name);
+		public void Stop() => Console.WriteLine($"Stop {clip.name} {volume:F2}");
 	}
 
 	public class Animation : Behaviour {

@@ -41,7 +41,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum SendMessageOptions { DontRequireReceiver }
 
 	public class Component : Object {
 		public GameObject gameObject;
