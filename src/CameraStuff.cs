@@ -32,7 +32,7 @@ public class TargetRTex : MonoBehaviour {
 	void Start () {
 		// Looks the object up by name each start; the renderer's texture must already be a
 		// RenderTexture or the camera gets null.
-		var target = GameObject.Find(thingWithRTex).gameObject;
+		var target = GameObject.Find(thingWithRTex);
 		if(target != null && target.renderer != null)
 		camera.targetTexture = target.renderer.material.mainTexture as RenderTexture;
 	}

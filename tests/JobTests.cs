@@ -82,10 +82,11 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void TargetWithoutRendererLeavesTheCameraAndRoundingKeepsZ() {
+	public void TargetMissingOrWithoutRendererLeavesTheCameraAndRoundingKeepsZ() {
 		var cam = new GameObject("Other Camera").AddComponent<Camera>();
 		var before = cam.targetTexture = new RenderTexture(8, 8, 0);
 		cam.gameObject.AddComponent<TargetRTex>().thingWithRTex = "Wall";
+		cam.gameObject.AddComponent<TargetRTex>().thingWithRTex = "Nothing by this name";
 		Engine.Frame();
 		Assert.Same(before, cam.targetTexture);
 		Assert.Equal(new Vector3(0.0625f, 0.125f, 0.3f), PixelTools.RoundToPixel(new Vector3(0.07f, 0.12f, 0.3f)));
