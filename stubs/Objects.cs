@@ -21,7 +21,6 @@ namespace UnityEngine {
 			transform = AddComponent<Transform>();
 			Engine.s_objects.Add(this);
 		}
-		public GameObject gameObject => this;
 		public Renderer renderer => GetComponent<Renderer>();
 		public static GameObject Find(string name) => Engine.s_objects.Find(o => o.active && o.name == name);
 		public T AddComponent<T>() where T : Component, new() => (T)Add(new T());
