@@ -95,6 +95,6 @@ public class SkyMonster : MonoBehaviour {
 
   void OnGUI() {
     // Shows the current sight result in the screen's top-left corner.
-    GUI.Label(new Rect(0,0,200,100), string.Empty+CanSeePlayer);
+    GUI.Label(new Rect(0,0,200,100), ""+CanSeePlayer);
   }
 }
