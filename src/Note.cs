@@ -62,8 +62,7 @@ public class Note : MonoBehaviour {
 		// Places the camera in front of the note along its negative forward axis, at a distance
 		// scaled by its height.
 		Vector3 targetPos = transform.position - transform.forward * transform.lossyScale.y * 1.8f;
-		Quaternion targetRot;
-		targetRot = Quaternion.identity;
+		Quaternion targetRot = Quaternion.identity;
 		targetRot.SetLookRotation(transform.position - targetPos, transform.up);
 
 		for(float i = 0; i < m_transitionDuration; i += Time.deltaTime) {
