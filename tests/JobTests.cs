@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The jobs of shared/JOBS.md through the scene that example/ builds. The engine stand-in and the
+// What the game does, played through the scene that example/ builds. The engine stand-in and the
 // game's statics are shared, so each test starts them over; xunit runs one class's tests one at a time.
 public class JobTests {
 	private readonly StringWriter m_log = new();
